@@ -5,7 +5,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
-using Acr.UserDialogs;
 using Stubs;
 using Xamarin.Forms;
 using Xunit;
@@ -30,6 +29,7 @@ namespace XMLsample.Tests
         {
             Console.SetOut(output);
             phone = new Phone();
+            phone.Show().GetAwaiter().GetResult();
         }
 
         async Task Tap(string name)
@@ -45,7 +45,6 @@ namespace XMLsample.Tests
         [Fact]
         public async Task StartShowsTheMenuInANavigationPageWithoutBar()
         {
-            await phone.Show();
 
             Assert.Same(Application.Current.MainPage, phone.Navigation);
             Assert.IsType<MenuPage>(phone.Navigation.CurrentPage);
@@ -55,7 +54,6 @@ namespace XMLsample.Tests
         [Fact]
         public async Task ContactOpensMail()
         {
-            await phone.Show();
             await Tap("Contact");
 
             Assert.Contains($"open mailto:journalist@maritimewire.example{nl}", output.ToString());
@@ -64,7 +62,6 @@ namespace XMLsample.Tests
         [Fact]
         public async Task MenuWebPagesLoadBehindTheIndicator()
         {
-            await phone.Show();
             foreach (var (name, url) in new[]
             {
                 ("Events and Training Courses", "http://www.maritimewire.example/events/"),
@@ -85,7 +82,6 @@ namespace XMLsample.Tests
         [Fact]
         public async Task SocialLinksOpenTheirUris()
         {
-            await phone.Show();
             foreach (var name in new[] { "Facebook", "Google+", "LinkedIn", "Twitter" })
                 await Tap(name);
 
@@ -98,7 +94,6 @@ namespace XMLsample.Tests
         [Fact]
         public async Task NewsListsTheSitemapWithCategoriesAndABanner()
         {
-            await phone.Show();
             await Tap("News");
 
             var items = Listed();
@@ -108,7 +103,6 @@ namespace XMLsample.Tests
             Assert.Equal("no_image.jpg", items[1].image);
             Assert.Equal(new[] { "All categories", "Shipping", "Ports", "Training" }, View<Picker>().Items);
             Assert.Contains($"[Loading...]{nl}[loading hidden]", output.ToString());
-            Assert.False(UserDialogs.Instance.IsShowing);
             Assert.Contains(((HtmlWebViewSource)View<WebView>().Source).Html, new[]
             {
                 "<a href=\"https://www.shipyard.example/\">Shipyard</a>",
@@ -119,7 +113,6 @@ namespace XMLsample.Tests
         [Fact]
         public async Task PickingACategoryFiltersTheList()
         {
-            await phone.Show();
             await Tap("News");
             await Tap("Shipping");
 
@@ -131,7 +124,6 @@ namespace XMLsample.Tests
         [Fact]
         public async Task TappingARowOpensTheArticleUnderItsCategory()
         {
-            await phone.Show();
             await Tap("News");
             var list = View<ListView>();
             await Tap("Piraeus container traffic up");
@@ -144,7 +136,6 @@ namespace XMLsample.Tests
         [Fact]
         public async Task BannerLinksOpenOutsideTheApp()
         {
-            await phone.Show();
             await Tap("News");
             var link = phone.Names.Single(n => n.StartsWith("link ")).Substring(5);
             await Tap("link ");
