@@ -43,9 +43,8 @@ namespace XMLsample.Tests
         List<PostItem> Listed() => ((IEnumerable<PostItem>)View<ListView>().ItemsSource).ToList();
 
         [Fact]
-        public async Task StartShowsTheMenuInANavigationPageWithoutBar()
+        public void StartShowsTheMenuInANavigationPageWithoutBar()
         {
-
             Assert.Same(Application.Current.MainPage, phone.Navigation);
             Assert.IsType<MenuPage>(phone.Navigation.CurrentPage);
             Assert.False(NavigationPage.GetHasNavigationBar(phone.Navigation.CurrentPage));
