@@ -56,7 +56,7 @@ namespace XMLsample
             await Task.Yield();
             await Task.Delay(1000); //give some extra time to UI so that hideloading won't interfere and give us hour glass effect
 
-            XDocument contentXml = XDocument.Load("http://www.maritimewire.example/sitemap-news.xml");
+            XDocument contentXml = await Task.Run(() => XDocument.Load("http://www.maritimewire.example/sitemap-news.xml"));
             var sm = "http://www.sitemaps.org/schemas/sitemap/0.9";
             var news_ns = @"http://www.google.com/schemas/sitemap-news/0.9";
             var xml_image = "http://www.google.com/schemas/sitemap-image/1.1";
@@ -86,13 +86,23 @@ namespace XMLsample
         {
 			if (!loaded  ) { 
                 IProgressDialog view = UserDialogs.Instance.Loading("Loading");
-                await Task.Delay(1500);
+                try
+                {
+                    await Task.Delay(1500);
 
-                await ReadXml();
+                    await ReadXml();
 
-				await GetBanners();
-				if (view != null)
-					view.Dispose();
+                    await GetBanners();
+                }
+                catch (Exception ex)
+                {
+                    UserDialogs.Instance.Alert(ex.Message, Title);
+                }
+                finally
+                {
+                    if (view != null)
+                        view.Dispose();
+                }
 			}
             loaded = true;
             base.OnAppearing();
@@ -100,8 +110,8 @@ namespace XMLsample
 
         async Task GetBanners()
         {
+            using (HttpClient client = new HttpClient())
             {
-                HttpClient client = new HttpClient();
                 string response = await client.GetStringAsync("http://www.maritimewire.example/application/banners.xml");
 
 

@@ -109,6 +109,23 @@ namespace XMLsample.Tests
             });
         }
 
+        [Fact(Timeout = 30000)]
+        public async Task NewsHidesTheIndicatorAndTellsWhenTheSiteFails()
+        {
+            var site = HttpClient.DefaultProxy;
+            HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:1");
+            try
+            {
+                await Tap("News");
+            }
+            finally
+            {
+                HttpClient.DefaultProxy = site;
+            }
+
+            Assert.Matches($@"\[Loading\.\.\.\]{nl}\[Maritime Wire: .+\]{nl}\[loading hidden\]", output.ToString());
+        }
+
         [Fact]
         public async Task PickingACategoryFiltersTheList()
         {

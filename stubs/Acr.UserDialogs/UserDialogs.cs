@@ -1,5 +1,5 @@
 // Stand-in for Acr.UserDialogs, which no registry here serves: the phone's modal loading indicator,
-// printed as a line when it shows and when it hides. Only what the app calls.
+// printed as a line when it shows and when it hides, and its alert, printed as a line. Only what the app calls.
 using System;
 
 namespace Acr.UserDialogs
@@ -27,6 +27,11 @@ namespace Acr.UserDialogs
         {
             IsShowing = false;
             Console.WriteLine("[loading hidden]");
+        }
+
+        public void Alert(string message, string title)
+        {
+            Console.WriteLine($"[{title}: {message}]");
         }
 
         public IProgressDialog Loading(string title)
