@@ -123,6 +123,8 @@ namespace XMLsample
                     bannersList.Add(feed.Value);
                 }
                 //Remove first blank
+                if (bannersList.Count < 2)
+                    return;
                 bannersList.RemoveAt(0);
                 var rnd = new Random();
                 webView.Source = new HtmlWebViewSource
