@@ -26,8 +26,8 @@ namespace XMLsample
             this.Title = "Maritime Wire";
 
             listView.ItemTapped += async (sender, e) => {
-                var items = (PostItem)e.Item;
-                await Navigation.PushAsync(new WebPage(items.Link,items.Keywords)); 
+                var item = (PostItem)e.Item;
+                await Navigation.PushAsync(new WebPage(item.Link,item.Keywords)); 
                 ((ListView)sender).SelectedItem = null; // de-select the row
             };
 
