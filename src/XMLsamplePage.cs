@@ -116,7 +116,6 @@ namespace XMLsample
 
 
                 XDocument contentXml = XDocument.Parse(response);
-                var root = contentXml.Root.Value;
 
                 foreach (XElement feed in contentXml.Root.Elements("banner"))
                 {
